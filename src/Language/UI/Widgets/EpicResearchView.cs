@@ -1,0 +1,58 @@
+using Zaltanix.Core.Game.AssetsProviders;
+using Zaltanix.IdleMarket.PremiumResearch;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+namespace Zaltanix.IdleMarket.UI.Widgets
+{
+    public class EpicResearchView : MonoBehaviour
+    {
+        [Inject]
+        private IAssetProvider _assetProvider;
+
+        [SerializeField]
+        private TextMeshProUGUI _amountLabel;
+        [SerializeField]
+        private Image _icon;
+        [SerializeField]
+        private TextMeshProUGUI _titleLabel;
+        [SerializeField]
+        private TextMeshProUGUI _typeLabel;
+        [SerializeField]
+        private TextMeshProUGUI _descLabel;
+
+        public void RefreshData(PremiumResearchStaticModel staticModel, int amount)
+        {
+            RefreshData(staticModel);
+
+            _amountLabel.text = $"+{amount}";
+        }
+
+        public void RefreshData(PremiumResearchStaticModel staticModel)
+        {
+            if (staticModel == null)
+            {
+                return;
+            }
+
+            var upperCaseModelID = staticModel.id.ToUpper();
+
+            _titleLabel.text = Language.Get(upperCaseModelID, "RESEARCHES");
+            _typeLabel.text = Language.Get($"{upperCaseModelID}_TYPE", "RESEARCHES");
+
+            var bonusDalCSV = Language.Get($"{staticModel.type}_DESC", "RESEARCHES");
+            var shopDalCSV = "";
+
+            if (staticModel.shop != "none")
+            {
+                shopDalCSV = Language.Get(staticModel.shop, "SHOPS").ToLower();
+            }
+
+            _descLabel.text = string.Format(bonusDalCSV, staticModel.bonus_per_level * 100f, shopDalCSV);
+
+            _icon.sprite = _assetProvider.ProvideResourceByName<Sprite>(staticModel.icon);
+        }
+    }
+}
