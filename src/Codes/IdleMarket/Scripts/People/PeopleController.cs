@@ -68,6 +68,7 @@ namespace Zaltanix.IdleMarket.People
         {
             _states = new Dictionary<PeopleModel.eStatus, PeopleStateBase>()
             {
+                {PeopleModel.eStatus.PARKING, new PeopleStateParking(_model, _view, _marketSystem)},
                 {PeopleModel.eStatus.WAITING, new PeopleStateWaiting(_model, _view, _marketSystem)},
                 {PeopleModel.eStatus.WAY_TO_SHOP_QUEUE, new PeopleStateWayToShop(_model, _view, _marketSystem)}, 
                 {PeopleModel.eStatus.WAY_TO_BUY_TICKETS, new PeopleStateWayToBuyTickets(_model, _view, _marketSystem)},
@@ -204,6 +205,11 @@ namespace Zaltanix.IdleMarket.People
         public void GoToWaitingWCZone()
         {
             EnterStatus(PeopleModel.eStatus.WAITING_WC);
+        }
+
+        public void GoToVIPPath()
+        {
+            EnterStatus(PeopleModel.eStatus.VIP_PATH);
         }
 
         public void EnterParking()

@@ -57,6 +57,15 @@ namespace Zaltanix.IdleMarket.People
         
         public override void Tick(float deltaTime)
         {
+            if (_view.TargetReached && !fxShow)
+            {
+                fxShow = true;
+                if (_model.rewardVIPGems <= 0)
+                {
+                    _marketSystem.AddMoneyAmount(_totalMoneyPerPoint);
+                }
+                _view.StartCoroutine(WaitAndGoNextPoint());
+            }
         }
 
         private IEnumerator WaitAndGoNextPoint()

@@ -8,6 +8,7 @@ using Zaltanix.Core.Game.Base.Model.Requirements;
 using Zaltanix.Core.Game.Base.Model.Rewards;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.IdleMarket.I18N;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Model;

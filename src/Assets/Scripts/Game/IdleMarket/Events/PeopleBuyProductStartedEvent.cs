@@ -1,0 +1,6 @@
+namespace Zaltanix.IdleMarket.Events
+{
+    public class PeopleBuyProductStartedEvent
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Zaltanix.IdleMarket.Toilets
+{
+    public class ToiletController : MonoBehaviour
+    {
+    }
+}

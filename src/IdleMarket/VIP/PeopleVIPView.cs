@@ -1,0 +1,8 @@
+using Zaltanix.IdleMarket.People;
+
+namespace Zaltanix.IdleMarket.VIP
+{
+    public class PeopleVIPView : PeopleView
+    {
+    }
+}

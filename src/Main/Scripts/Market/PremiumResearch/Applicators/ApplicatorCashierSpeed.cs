@@ -1,0 +1,10 @@
+namespace Zaltanix.IdleMarket.PremiumResearch.Applicators
+{
+	public class ApplicatorCashierSpeed : ApplicatorBase
+	{
+		public override void Apply(PremiumResearchDynamicModel dynamicModel, PremiumResearchStaticModel staticModel)
+		{
+			RuntimeModel.cashierSpeedMutliplier = 1 + GetBonus(dynamicModel, staticModel);
+		}
+	}
+}

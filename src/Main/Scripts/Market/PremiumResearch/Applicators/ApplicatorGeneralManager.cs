@@ -1,0 +1,10 @@
+namespace Zaltanix.IdleMarket.PremiumResearch.Applicators
+{
+	public class ApplicatorGeneralManager : ApplicatorBase
+	{
+		public override void Apply(PremiumResearchDynamicModel dynamicModel, PremiumResearchStaticModel staticModel)
+		{
+			RuntimeModel.generalManagerAvaiable = dynamicModel.level > 0;
+		}
+	}
+}

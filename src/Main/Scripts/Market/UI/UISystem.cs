@@ -1,0 +1,6 @@
+namespace Zaltanix.IdleMarket.UI
+{
+	public class UISystem
+	{
+	}
+}
