@@ -125,9 +125,11 @@ namespace IdleMarket.Example
                     Point("Seat" + seat, x - 1.5f + seat, cabin.position.z, cabin.gameObject);
                 }
             }
+            var boostFx = new GameObject("BoostFx");
+            boostFx.SetActive(false);
             var view = generatorObject.AddComponent<GeneratorView>()
                 .Set("_products", new[] { new GameObject("Product0"), new GameObject("Product1") })
-                .Set("_boostFx", new GameObject("BoostFx"))
+                .Set("_boostFx", boostFx)
                 .Set("_employees", new[] { Add<Animator>("Employee0", generatorObject).gameObject, Add<Animator>("Employee1", generatorObject).gameObject })
                 .Set("_customerPositions", new[] { Point("Counter0", x, 13, generatorObject), Point("Counter1", x + 1, 13, generatorObject) })
                 .Set("_cabins", cabins)

@@ -82,7 +82,6 @@ namespace IdleMarket.Tests
             var controller = scene.Generators["CAROUSEL"];
             string file = scene.Container.Resolve<SaveSystem>().FilePath;
             File.Delete(file);
-            scene.Container.Resolve<MarketGameStaticModel>().GetGenerator("CAROUSEL").shopQueueMaxLength = 8;
             Engine.Step(0.1f);
 
             carousel.level = 2;
