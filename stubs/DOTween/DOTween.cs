@@ -1,7 +1,6 @@
 // Stand-in for DOTween (DG.Tweening), plain: tweens and sequences driven by the stand-in engine's frame step.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,7 +12,6 @@ namespace DG.Tweening
     {
         Linear,
         OutQuad,
-        InOutQuad,
         OutBack
     }
 
@@ -122,7 +120,6 @@ namespace DG.Tweening
             switch (_ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
                 case Ease.OutBack: return (t - 1) * (t - 1) * (2.70158f * (t - 1) + 1.70158f) + 1;
                 default: return t * (2 - t);
             }
@@ -190,14 +187,11 @@ namespace DG.Tweening
             return tween;
         }
 
-        [OverloadResolutionPriority(1)]
         public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween
         {
             tween._onComplete = action;
             return tween;
         }
-
-        public static T OnComplete<T>(this T tween, Action action) where T : Tween => tween.OnComplete(action == null ? null : new TweenCallback(action));
 
         public static T Play<T>(this T tween) where T : Tween => tween;
     }

@@ -23,13 +23,11 @@ namespace Pathfinding
 {
     public class GraphUpdateObject
     {
-        public Bounds bounds;
         public int setTag;
         public bool modifyTag;
 
         public GraphUpdateObject(Bounds bounds)
         {
-            this.bounds = bounds;
         }
     }
 }

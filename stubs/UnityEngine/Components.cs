@@ -12,29 +12,24 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public bool GetBool(string name) => _parameters.TryGetValue(name, out bool value) && value;
         public void SetTrigger(string name) => _parameters[name] = true;
-        public void ResetTrigger(string name) => _parameters[name] = false;
     }
 
     public class AudioSource : Behaviour
     {
         public int playCount { get; private set; }
-        public AudioClip lastClip { get; private set; }
 
         public void PlayOneShot(AudioClip clip)
         {
             playCount++;
-            lastClip = clip;
         }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
             playCount++;
         }
     }

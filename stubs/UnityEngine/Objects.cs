@@ -40,9 +40,7 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => $"{name} ({GetType().Name})";
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        public static T Instantiate<T>(T original) where T : Object
         {
             GameObject source = original is Component c ? c.gameObject : original as GameObject;
             if (source == null)
@@ -60,10 +58,6 @@ namespace UnityEngine
                     CopyFields(pair.Key, pair.Value, map, 0);
                 }
             }
-            if (parent != null)
-            {
-                copy.transform.SetParent(parent, false);
-            }
             foreach (GameObject go in copies)
             {
                 go.AwakePending();
@@ -71,27 +65,7 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        public static void Destroy(Object obj)
-        {
-            if (obj is GameObject go)
-            {
-                go.DestroyTree();
-            }
-            else if (obj is Component c)
-            {
-                if (!(c is Transform) && !c._destroyed)
-                {
-                    c.gameObject._components.Remove(c);
-                    c.Detach();
-                }
-            }
-            else if (obj is object)
-            {
-                obj._destroyed = true;
-            }
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
             var found = new List<T>();
             foreach (GameObject go in Engine._objects)
@@ -236,21 +210,7 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return default;
-            }
-            T found = GetComponent<T>();
-            for (int i = 0; found == null && i < transform.childCount; i++)
-            {
-                found = transform.GetChild(i).gameObject.GetComponentInChildren<T>(includeInactive);
-            }
-            return found;
-        }
-
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy)
             {
@@ -314,21 +274,6 @@ namespace UnityEngine
             }
         }
 
-        internal void DestroyTree()
-        {
-            if (_destroyed)
-            {
-                return;
-            }
-            ForEachInTree(go =>
-            {
-                go._destroyed = true;
-                Engine._objects.Remove(go);
-                go._components.ForEach(c => c.Detach());
-            });
-            transform.SetParent(null, false);
-        }
-
         private void ForEachInTree(Action<GameObject> action)
         {
             action(this);
@@ -348,16 +293,6 @@ namespace UnityEngine
         public Transform transform => _gameObject.transform;
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-
-        internal void Detach()
-        {
-            _destroyed = true;
-            if (this is MonoBehaviour mb)
-            {
-                mb.StopAllCoroutines();
-                Engine._behaviours.Remove(mb);
-            }
-        }
     }
 
     public class Behaviour : Component

@@ -5,7 +5,7 @@ namespace Zaltanix.Core.Game.Audio
 {
     public class AudioSystem
     {
-        public enum ECategory { Music, Sfx }
+        public enum ECategory { Sfx }
 
         public AudioClip FindClip(string name, ECategory category)
         {

@@ -79,7 +79,6 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
             Quests = new List<string>(data.quests ?? new string[0]);
         }
 
-        public string Id => Template.id;
         public QuestGroupStaticModel Template { get; }
         public QuestGroupDynamicModel Data { get; }
         public List<string> Quests { get; }

@@ -19,7 +19,7 @@ namespace Zenject
 
         public DiContainer()
         {
-            BindInstance(this);
+            Bind<DiContainer>().FromInstance(this);
             _injected.Add(this, null);
         }
 
@@ -28,11 +28,6 @@ namespace Zenject
             var binding = new Binding { Contract = typeof(T), Impl = typeof(T) };
             _bindings.Add(binding);
             return new Binder<T>(binding);
-        }
-
-        public Binder<T> BindInstance<T>(T instance)
-        {
-            return Bind<T>().FromInstance(instance);
         }
 
         public T Resolve<T>(object id = null)
