@@ -13,7 +13,7 @@ namespace Zaltanix.IdleMarket.Generators
         [JsonProperty] public int employeesGifted;
         [JsonProperty] public double speedMultiplier = 1;
         public double productionMultiplier = 1;
-        public int ProductIndex;
+        [JsonProperty] public int ProductIndex;
         public float boostRemainingTime;
         public float RemainingTimeToLeaveCabin;
         public float AmusementAnimationDuration;
