@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.Quests;
 using Zaltanix.IdleMarket.UI.Buttons;
@@ -34,21 +33,18 @@ namespace IdleMarket.Tests
             Assert.Equal("5 /5 ", quests.ActiveQuests[0].visualProgress);
             Assert.True(quests.HasQuestToClaim);
             Assert.Equal(4, quests.GetTotalQuestsAmount());
-            Assert.Equal(0, quests.GetCompletedQuestsAmount());
 
+            scene.Market.AddToStatistic("ATTENDEDCUSTOMERS_SHOOTING_GALLERY", 4);
             CallQuestsClaim sent = null;
             quests.Claim("q_1", call => sent = call);
             Assert.Equal(("MARKET_QUESTS", "q_1", "Q_ATTEND_CAROUSEL"), (sent.QuestGroup, sent.QuestId, sent.QuestTemplateId));
-            Assert.Null(quests.ActiveQuests[0]);
             Assert.Null(quests.FindQuest("q_1"));
             Assert.Null(player.GetQuest("q_1"));
-            player.questGroup.quests = new[] { "q_2", "q_3" };
             Assert.Equal(1, quests.GetCompletedQuestsAmount());
-
-            scene.Market.AddToStatistic("ATTENDEDCUSTOMERS_SHOOTING_GALLERY", 4);
-            player.quests.Add(new QuestDynamicModel { id = "q_4", template_id = "Q_ATTEND_SHOOTING_GALLERY" });
-            quests.RefreshActiveQuests();
             Assert.Equal(("q_4", 4.0, 14.0), (quests.ActiveQuests[0].currentQuestId, quests.ActiveQuests[0].startCounter, quests.ActiveQuests[0].objective));
+            quests.Claim("q_2");
+            Assert.Equal(2, quests.GetCompletedQuestsAmount());
+            Assert.Null(quests.ActiveQuests[1]);
         }
 
         [Fact]

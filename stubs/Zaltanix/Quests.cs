@@ -1,5 +1,4 @@
 // Stand-in for the maker's framework (Zaltanix.Core quests): quest and quest group models over their data.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,14 +13,6 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
             Template = template;
             Data = data;
             GoalContext = template.goals.Select(g => g.context).ToArray();
-            if (data.progress == null || data.progress.Length < GoalContext.Length)
-            {
-                Array.Resize(ref data.progress, GoalContext.Length);
-            }
-            if (data.visual_progress == null || data.visual_progress.Length < GoalContext.Length)
-            {
-                Array.Resize(ref data.visual_progress, GoalContext.Length);
-            }
         }
 
         public string Id => Data.id;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Zaltanix.Core.Game.Base.Model.Quests;
@@ -23,6 +24,7 @@ namespace Zaltanix.IdleMarket.Model
 		public void RemoveQuest(string id)
 		{
 			quests.RemoveAll(quest => quest.id == id);
+			questGroup.quests = Array.FindAll(questGroup.quests, questId => questId != id);
 		}
 	}
 }
