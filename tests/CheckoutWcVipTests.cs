@@ -14,11 +14,6 @@ namespace IdleMarket.Tests
         private readonly float _searchEvery = MarketConfigurationStaticModel.searchEvery;
         private readonly float _maxTimeInWaitingWCZone = MarketConfigurationStaticModel.maxTimeInWaitingWCZone;
 
-        public CheckoutWcVipTests()
-        {
-            MarketConfigurationStaticModel.searchEvery = 1000f; // the shops pull nobody from the waiting zone
-        }
-
         public void Dispose()
         {
             MarketConfigurationStaticModel.searchEvery = _searchEvery;
@@ -34,16 +29,17 @@ namespace IdleMarket.Tests
             var second = Customer(scene);
 
             scene.People.GoToCheckout(first.GetId());
+            scene.People.GoToCheckout(second.GetId());
             Assert.Equal(Status.WAY_TO_CHECKOUT, first.GetModel().status);
             Assert.Contains(first.GetModel().targetPosition, new[] { new Vector3(3, 0, 0), new Vector3(5, 0, 0) });
-            Run(() => first.GetModel().status == Status.CHECKOUT, 10f);
-            scene.People.GoToCheckout(second.GetId());
-            Run(() => second.GetModel().status == Status.CHECKOUT, 10f);
-            Engine.Run(3f);
+            Run(() => first.GetModel().status == Status.CHECKOUT && second.GetModel().status == Status.CHECKOUT, 10f);
+            Engine.Run(8f); // the shops keep searching the waiting zone meanwhile
 
-            Assert.True(first.GetModel().targetPosition == new Vector3(4, 0, -2));
-            Assert.True(second.GetModel().targetPosition == new Vector3(4, 0, -2.9f));
-            Assert.True(second.WorldPosition == new Vector3(4, 0, -2.9f));
+            Assert.Equal((Status.CHECKOUT, Status.CHECKOUT), (first.GetModel().status, second.GetModel().status));
+            var targets = new[] { first.GetModel().targetPosition, second.GetModel().targetPosition };
+            Assert.Contains(targets, target => target == new Vector3(4, 0, -2));
+            Assert.Contains(targets, target => target == new Vector3(4, 0, -2.9f));
+            Assert.True(first.WorldPosition == targets[0] && second.WorldPosition == targets[1]);
             scene.People.PayInCheckout(first.GetId());
             Assert.Equal(1, Part<ParticleSystem>(first, "PayFx").playCount);
             Assert.Equal(1, first.VisualObject.transform.parent.GetComponent<AudioSource>().playCount);
@@ -52,6 +48,7 @@ namespace IdleMarket.Tests
         [Fact]
         public void WcServesWaitingCustomersInTurnAndOneNobodyServesLeavesSick()
         {
+            MarketConfigurationStaticModel.searchEvery = 1000f; // the shops pull nobody from the waiting zone
             var scene = MarketScene.Build();
             Engine.Step(0.1f);
             var first = Customer(scene);
@@ -84,6 +81,7 @@ namespace IdleMarket.Tests
         [Fact]
         public void VipWalksItsPathPayingPerPointThenLeavesByTheVipCar()
         {
+            MarketConfigurationStaticModel.searchEvery = 1000f; // the shops pull nobody from the waiting zone
             var scene = MarketScene.Build();
             var market = scene.Market.GetModel();
             scene.VIP.gemsChance = 0;
@@ -110,6 +108,7 @@ namespace IdleMarket.Tests
         [Fact]
         public void VipWithNoPathPointsPaysAllAtOnceAndExits()
         {
+            MarketConfigurationStaticModel.searchEvery = 1000f; // the shops pull nobody from the waiting zone
             var scene = MarketScene.Build(withVipPaths: false);
             scene.VIP.gemsChance = 0;
             Engine.Step(0.1f);

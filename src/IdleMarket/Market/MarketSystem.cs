@@ -107,7 +107,7 @@ namespace Zaltanix.IdleMarket.Market
             foreach (var peopleId in _waitingZoneQueue)
             {
                 var person = _peopleSystem.GetControllerFor(peopleId);
-                if (person != null && !person.HasVisited(zoneBitId))
+                if (person != null && !person.HasVisited(zoneBitId) && person.GetModel().status == PeopleModel.eStatus.WAITING)
                 {
                     _waitingZoneQueue.Remove(peopleId);
                     return person;
