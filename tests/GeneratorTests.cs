@@ -104,10 +104,13 @@ namespace IdleMarket.Tests
 
             var reloaded = MarketScene.Build();
             reloaded.Market.GetModel().generators = JsonConvert.DeserializeObject<MarketGameDynamicModel>(saved).market.generators;
+            var products = new[] { new GameObject("Product0"), new GameObject("Product1") };
+            reloaded.Generators["CAROUSEL"].View.Set("_products", products);
             Engine.Step(0.1f);
             carousel = Generator(reloaded, "CAROUSEL");
             Assert.Equal(2, carousel.productionMultiplier);
             Assert.Equal(2, carousel.TotalEmployees);
+            Assert.Equal((false, true), (products[0].activeSelf, products[1].activeSelf));
         }
 
         [Fact]

@@ -27,20 +27,20 @@ namespace IdleMarket.Tests
             var r = c.Resolve<PremiumResearchRuntimeModel>();
             Assert.Equal((1.1f, 1.1f, 1.3f), (r.peopleSpeedMultiplier, (float)r.GetSpeedMultiplier("CAROUSEL"), (float)r.GetEarningsMultiplier("CAROUSEL")));
 
-            // one of each type for the food stand, bonus 4 * 0.25 = 1
+            // one of each type for the food stand, at level (its index + 1), so its bonus is index + 1
             var player = c.Resolve<MarketGameDynamicModel>("localplayer").premiumResearches;
             foreach (var type in Enum.GetValues<PremiumResearchStaticModel.eResearchType>())
             {
-                c.Resolve<MarketGameStaticModel>().researches.Add(new PremiumResearchStaticModel { id = "all_" + type, type = type, shop = "FOOD_STAND", bonus_per_level = 0.25f });
-                player["all_" + type] = new PremiumResearchDynamicModel { templateId = "all_" + type, level = 4 };
+                c.Resolve<MarketGameStaticModel>().researches.Add(new PremiumResearchStaticModel { id = "all_" + type, type = type, shop = "FOOD_STAND", bonus_per_level = 1 });
+                player["all_" + type] = new PremiumResearchDynamicModel { templateId = "all_" + type, level = (int)type + 1 };
             }
             var controller = c.Resolve<PremiumResearchController>();
             controller.RefreshAll();
-            Assert.Equal(new float[] { 1, 2, 2, 0, 0, 2, 0, 2, 2, 2, 2, 0 }, new[] { r.probailityTwoPeopleInside, r.peopleSpeedMultiplier, r.cashierSpeedMutliplier,
+            Assert.Equal(new float[] { 1, 3, 5, -5, -4, 8, -15, 12, 18, 19, 20, -14 }, new[] { r.probailityTwoPeopleInside, r.peopleSpeedMultiplier, r.cashierSpeedMutliplier,
                 r.cashierCostMultiplier, r.salaryReduction, r.evolutionMultiplier, r.evolutionCostMultiplier, r.rewardVipMultiplier, r.profitsMultiplier,
                 r.moneyVanMultiplier, r.offlineMultiplier, r.employeeCostMultiplier });
-            Assert.Equal((1, 1, true, true), (r.maxVideoPowerUp, r.videoPowerUp, r.qualitySeal, r.generalManagerAvaiable));
-            Assert.Equal(new double[] { 0, 2, 2, 1, 1, 1 }, new[] { r.GetCostMultiplier("FOOD_STAND"), r.GetSpeedMultiplier("FOOD_STAND"),
+            Assert.Equal((8, 9, true, true), (r.maxVideoPowerUp, r.videoPowerUp, r.qualitySeal, r.generalManagerAvaiable));
+            Assert.Equal(new double[] { -9, 4, 15, 1, 1, 1 }, new[] { r.GetCostMultiplier("FOOD_STAND"), r.GetSpeedMultiplier("FOOD_STAND"),
                 r.GetEarningsMultiplier("FOOD_STAND"), r.GetCostMultiplier("CAROUSEL"), r.GetSpeedMultiplier("SHOOTING_GALLERY"), r.GetEarningsMultiplier("SHOOTING_GALLERY") });
 
             var backup = c.Resolve<PremiumResearchesBackup>();

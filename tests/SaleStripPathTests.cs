@@ -44,9 +44,8 @@ namespace IdleMarket.Tests
             var scene = MarketScene.Build();
             var pathFinding = scene.Container.Resolve<PathFindingSystem>();
 
-            pathFinding.Init();
-            Assert.Equal(1, pathFinding.gridVersion);
-            pathFinding.Manage();
+            Engine.Step(0.1f);
+            Assert.Equal(2, pathFinding.gridVersion);
             pathFinding.Manage();
             Assert.Equal(3, pathFinding.gridVersion);
 

@@ -14,6 +14,7 @@ namespace Zaltanix.IdleMarket.Generators
         public virtual void Init(GeneratorModel model)
         {
             _model = model;
+            RefreshVisuals();
         }
 
         public virtual bool RefreshVisuals(bool changeVisuals = true, Action beforeRefreshVisuals = null)
