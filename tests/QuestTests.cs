@@ -21,6 +21,7 @@ namespace IdleMarket.Tests
             var quests = scene.Container.Resolve<QuestController>();
             var player = scene.Container.Resolve<MarketGameDynamicModel>("localplayer");
             Assert.Equal(new[] { "q_1", "q_2", "q_3" }, System.Array.ConvertAll(quests.ActiveQuests, q => q.currentQuestId));
+            Assert.Equal(0, quests.GetCompletedQuestsAmount());
             int completions = 0;
             quests.SetListener(() => completions++);
 
