@@ -98,6 +98,7 @@ namespace IdleMarket.Tests
             Assert.Equal(1, model.car.Model.peopleReturned);
 
             scene.VIP.gemsChance = 1;
+            scene.Market.GetExitTransform().position = model.car.transform.position;
             var gemsVip = scene.People.CreateVIPClient();
             Assert.Same(vip.VisualObject, gemsVip.VisualObject);
             Assert.Equal(5, gemsVip.GetModel().rewardVIPGems);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using IdleMarket.Example;
-using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 using Zaltanix.IdleMarket.Boosters;
@@ -80,7 +79,7 @@ namespace IdleMarket.Tests
             var scene = MarketScene.Build();
             var carousel = Generator(scene, "CAROUSEL");
             var controller = scene.Generators["CAROUSEL"];
-            string file = scene.Container.Resolve<SaveSystem>().FilePath;
+            string file = SaveSystem.FilePath;
             File.Delete(file);
             Engine.Step(0.1f);
 
@@ -94,7 +93,6 @@ namespace IdleMarket.Tests
             carousel.level = 4;
             controller.BuildOrLevelUp();
             Assert.Equal(2, carousel.TotalEmployees);
-            string saved = File.ReadAllText(file);
 
             for (int i = 0; i < 10; i++)
             {
@@ -103,7 +101,7 @@ namespace IdleMarket.Tests
             RunUntil(() => carousel.shopEmployees[1].phase == Phase.PRODUCING);
 
             var reloaded = MarketScene.Build();
-            reloaded.Market.GetModel().generators = JsonConvert.DeserializeObject<MarketGameDynamicModel>(saved).market.generators;
+            File.Delete(file);
             var products = new[] { new GameObject("Product0"), new GameObject("Product1") };
             reloaded.Generators["CAROUSEL"].View.Set("_products", products);
             Engine.Step(0.1f);

@@ -7,6 +7,7 @@ using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.Quests;
 using Zaltanix.IdleMarket.UI.Buttons;
 using Zaltanix.IdleMarket.UI.Widgets;
+using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.quests;
 
 namespace IdleMarket.Tests
@@ -36,6 +37,10 @@ namespace IdleMarket.Tests
             Assert.Equal(4, quests.GetTotalQuestsAmount());
 
             scene.Market.AddToStatistic("ATTENDEDCUSTOMERS_SHOOTING_GALLERY", 4);
+            ServerCall.Unreachable = true;
+            quests.Claim("q_1");
+            ServerCall.Unreachable = false;
+            Assert.Equal(("q_1", true), (quests.ActiveQuests[0].currentQuestId, quests.HasQuestToClaim));
             CallQuestsClaim sent = null;
             quests.Claim("q_1", call => sent = call);
             Assert.Equal(("MARKET_QUESTS", "q_1", "Q_ATTEND_CAROUSEL"), (sent.QuestGroup, sent.QuestId, sent.QuestTemplateId));
@@ -121,6 +126,12 @@ namespace IdleMarket.Tests
             Assert.Equal((1f, -220f), (info.canvasGroup.alpha, info.rectTransform.anchoredPosition.y));
             Engine.Run(0.6f, 0.1f);
             Assert.False(popup.activeSelf);
+
+            info.ShowInfo("Again", sprite);
+            Engine.Run(4.1f, 0.1f);
+            info.ShowInfo("Next", sprite);
+            Engine.Run(1f, 0.1f);
+            Assert.True(popup.activeSelf);
         }
     }
 }

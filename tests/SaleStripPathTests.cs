@@ -29,8 +29,11 @@ namespace IdleMarket.Tests
             button.SetSale(sale, new SaleInfoStaticModel { popup_color = 2 });
 
             Assert.Equal("icon_sale_2", icon.sprite.name);
-            Assert.InRange(DateTime.Parse(label.text).TimeOfDay.TotalSeconds, 3590, 3600);
+            Assert.InRange(TimeSpan.Parse(label.text).TotalSeconds, 3590, 3600);
             Assert.True(buttonObject.activeSelf);
+            sale.end_time = now + 90000;
+            button.RefreshTimer();
+            Assert.InRange(TimeSpan.Parse(label.text).TotalSeconds, 89990, 90000);
 
             sale.end_time = now - 5;
             button.RefreshTimer();

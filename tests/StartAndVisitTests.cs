@@ -18,17 +18,18 @@ namespace IdleMarket.Tests
             var scene = MarketScene.Build();
             var interval = scene.Container.Resolve<MarketGameStaticModel>().configuration.clientSpawnInterval;
             var busStop = scene.Container.Resolve<UnitWalkSystem>().busStop.position;
+            scene.Market.GetModel().people.Add(new PeopleModel { id = 0 });
 
             Engine.Step(0.01f);
-            var first = scene.People.GetControllerFor(0);
+            var first = scene.People.GetControllerFor(1);
             Assert.True(Vector3.Distance(busStop, first.WorldPosition) < 0.1f);
             Engine.Run(interval - 0.1f);
-            Assert.Null(scene.People.GetControllerFor(1));
+            Assert.Null(scene.People.GetControllerFor(2));
             Engine.Run(0.2f);
-            Assert.NotNull(scene.People.GetControllerFor(1));
+            Assert.NotNull(scene.People.GetControllerFor(2));
 
             Engine.Run(60f);
-            Assert.NotNull(scene.People.GetControllerFor((int)(60f / interval)));
+            Assert.NotNull(scene.People.GetControllerFor((int)(60f / interval) + 1));
             Assert.True(scene.Market.GetStatistic("ATTENDEDCUSTOMERS_CAROUSEL") > 0);
             Assert.True(scene.Market.GetModel().money > 0);
         }

@@ -196,6 +196,15 @@ namespace DG.Tweening
         public static T Play<T>(this T tween) where T : Tween => tween;
     }
 
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween tween)
+        {
+            tween._done = true;
+            DOTween.Nest(tween);
+        }
+    }
+
     public static class ShortcutExtensions
     {
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)

@@ -5,6 +5,9 @@ namespace zaltanix.coreserver.calls
 {
     public abstract class ServerCall
     {
+        // Set by a test to answer as a server that can't be reached.
+        public static bool Unreachable;
+
         public abstract void Call(Action<ServerCall> onSuccess, Action<ServerCall> onError);
     }
 
@@ -24,7 +27,8 @@ namespace zaltanix.coreserver.calls.quests
 
         public override void Call(Action<ServerCall> onSuccess, Action<ServerCall> onError)
         {
-            onSuccess?.Invoke(this);
+            if (Unreachable) onError?.Invoke(this);
+            else onSuccess?.Invoke(this);
         }
     }
 }

@@ -181,6 +181,12 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
     }
 
+    public static class Application
+    {
+        // This user's writable data folder, as the engine gives one on each platform.
+        public static string persistentDataPath => Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IdleMarket")).FullName;
+    }
+
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);

@@ -1,4 +1,4 @@
-// Stand-in for the maker's framework (Zaltanix.Core number and time extensions).
+// Stand-in for the maker's framework (Zaltanix.Core number extensions).
 using System;
 using System.Globalization;
 
@@ -23,11 +23,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
         public static string ToDotSeparated(this double value, string format)
         {
             return value.ToString(format, _dotFormat);
-        }
-
-        public static DateTime ToDateTime(this long unixSeconds)
-        {
-            return DateTimeOffset.FromUnixTimeSeconds(unixSeconds).UtcDateTime;
         }
 
         private static double Scale(double value, out string unit)

@@ -1,3 +1,4 @@
+using System.IO;
 using Newtonsoft.Json;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Audio;
@@ -35,7 +36,7 @@ namespace Zaltanix.IdleMarket.Market
         public override void InstallBindings()
         {
             var staticModel = JsonConvert.DeserializeObject<MarketGameStaticModel>(Resources.Load<TextAsset>("StaticData").text);
-            var dynamicModel = JsonConvert.DeserializeObject<MarketGameDynamicModel>(Resources.Load<TextAsset>("NewPlayer").text);
+            var dynamicModel = JsonConvert.DeserializeObject<MarketGameDynamicModel>(File.Exists(SaveSystem.FilePath) ? File.ReadAllText(SaveSystem.FilePath) : Resources.Load<TextAsset>("NewPlayer").text);
             var questGroups = new Warehouse<QuestGroup>();
             questGroups.Register(QuestConstants.GAME_QUEST_GROUP, new QuestGroup(staticModel.GetQuestGroup(QuestConstants.GAME_QUEST_GROUP), dynamicModel.questGroup));
 

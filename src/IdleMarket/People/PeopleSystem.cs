@@ -53,6 +53,7 @@ namespace Zaltanix.IdleMarket.People
                 var controller = new PeopleController(_marketSystem, person, GenerateNewPeopleView(), this, VIPSystem);
                 controller.Initialize();
                 _activePeople.Add(person.id, controller);
+                IdCounter = Mathf.Max(IdCounter, person.id + 1);
             }
         }
 

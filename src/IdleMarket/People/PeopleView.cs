@@ -245,6 +245,7 @@ namespace Zaltanix.IdleMarket.People
             {
                 TargetReached = true;
                 _man.StopWalking();
+                onFinished?.Invoke();
             }
             
             else
@@ -274,6 +275,7 @@ namespace Zaltanix.IdleMarket.People
             {
                 TargetReached = true;
                 _man.StopWalking();
+                onFinished?.Invoke();
             }
             else
             {

@@ -14,6 +14,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
         public RectTransform rectTransform;
 
         private Coroutine _waitAndHideCoroutine;
+        private Sequence _hideSequence;
 
         private const float ANIMATION_DURATION = 0.2f;
         private const float POSITION_Y = -220f;
@@ -50,6 +51,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
 
         private void Show()
         {
+            _hideSequence?.Kill();
             gameObject.SetActive(true);
 
             var sequence = DOTween.Sequence();
@@ -65,7 +67,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
 
         public void Hide()
         {
-            var sequence = DOTween.Sequence();
+            var sequence = _hideSequence = DOTween.Sequence();
             sequence.SetId("UI");
             sequence.Append(rectTransform.DOAnchorPosY(POSITION_Y, 0f));
             sequence.Append(canvasGroup.DOFade(1f, 0f));

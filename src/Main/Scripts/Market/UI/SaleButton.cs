@@ -1,3 +1,4 @@
+using System;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
@@ -54,7 +55,7 @@ namespace Zaltanix.IdleMarket.UI.Buttons
 			{
 				gameObject.SetActive(false);
 			}
-			_timeLeftLabel.text = timeLeft.ToDateTime().ToLongTimeString();
+			_timeLeftLabel.text = TimeSpan.FromSeconds(timeLeft).ToString();
 		}
 	}
 }

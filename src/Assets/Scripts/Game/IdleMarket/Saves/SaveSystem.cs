@@ -1,7 +1,7 @@
-using System;
 using System.IO;
 using Newtonsoft.Json;
 using Zaltanix.IdleMarket.Model;
+using UnityEngine;
 using Zenject;
 
 namespace Zaltanix.IdleMarket.Saves
@@ -10,7 +10,7 @@ namespace Zaltanix.IdleMarket.Saves
     {
         [Inject(Id = "localplayer")] private MarketGameDynamicModel _dynamicModel;
 
-        public string FilePath = Path.Combine(AppContext.BaseDirectory, "localplayer.json");
+        public static string FilePath => Path.Combine(Application.persistentDataPath, "localplayer.json");
 
         public void Save(bool immediate)
         {

@@ -411,6 +411,7 @@ namespace Zaltanix.IdleMarket.Quests
 				(rq) =>
 				{
 					UnityEngine.Debug.LogError("#Quests# Quest " + questId + " failed to claim.");
+					quest.IsClaimed = false;
 					RefreshQuests();
 					onError?.Invoke((CallQuestsClaim)rq);
 				});
