@@ -87,17 +87,17 @@ namespace Zaltanix.IdleMarket.Generators
                 {
                     _model.peopleDispatching[i].MarkHasVisited(_generatorModel.bitId);
                     _model.remainingCustomersToArrive = true;
-                    _model.peopleDispatching[i].ComeToEmployee(this, _generatorView.GetCostumerPosition(_model.Index));
+                    _model.peopleDispatching[i].ComeToEmployee(this, _generatorView.GetCustomerPosition(_model.Index));
                 }
         }
 
-        internal void SetInstatnCustomer(List<PeopleController> peopleController)
+        internal void SetInstantCustomer(List<PeopleController> peopleController)
         {
             _model.peopleDispatching = peopleController;
             for (int i = 0; i < _model.peopleDispatching.Count; i++)
             {
                 _model.peopleDispatching[i].MarkHasVisited(_generatorModel.bitId);
-                _model.peopleDispatching[i].SetOnEmployee(this, _generatorView.GetCostumerPosition(_model.Index));
+                _model.peopleDispatching[i].SetOnEmployee(this, _generatorView.GetCustomerPosition(_model.Index));
             }
             _model.phase = EmployeeModel.ePhase.PRODUCING;
             _model.remainingCustomersToArrive = false;
@@ -113,7 +113,7 @@ namespace Zaltanix.IdleMarket.Generators
             {
                 _model.peopleDispatching[i].MarkHasVisited(_generatorModel.bitId);
                 _model.remainingCustomersToArrive = true;
-                _model.peopleDispatching[i].SitOncabin(this, _generatorView.GetCostumerSeat(_model.Index, i), _generatorView.GetLeaveCabinPosition(),timer);
+                _model.peopleDispatching[i].SitOnCabin(this, _generatorView.GetCustomerSeat(_model.Index, i), _generatorView.GetLeaveCabinPosition(),timer);
                 timer += UnityEngine.Random.Range(0.08f, 0.12f);
             }
         }
@@ -156,7 +156,7 @@ namespace Zaltanix.IdleMarket.Generators
                 {
                     for (int i = 0; i < _model.peopleDispatching.Count; i++)
                     {
-                        _model.peopleDispatching[i].SetPositionTarget(_generatorView.GetCostumerPosition(_model.Index));
+                        _model.peopleDispatching[i].SetPositionTarget(_generatorView.GetCustomerPosition(_model.Index));
                     }
                 }
             }

@@ -93,7 +93,7 @@ namespace Zaltanix.IdleMarket.Generators
 
         public void SetPeopleOnEmployee(EmployeeModel employee, List<PeopleController> people)
         {
-            _employees[employee.Index].SetInstatnCustomer(people);
+            _employees[employee.Index].SetInstantCustomer(people);
         }
 
         public override void Tick(float deltatime)
@@ -136,7 +136,7 @@ namespace Zaltanix.IdleMarket.Generators
 
                 List<Coroutine> peoples = new List<Coroutine>();
                 
-                bool isPeopleBeingDispached = PeopleComingToQueue();
+                bool isPeopleBeingDispatched = PeopleComingToQueue();
                 float boosterSpeedUp = 1f;
                 if (_model.IsBoosted)boosterSpeedUp = 2f;
                 bool searchShoppers = false; 
@@ -176,7 +176,7 @@ namespace Zaltanix.IdleMarket.Generators
                                 }
                                 if(peopleToRaffle.Count > 0)
                                 {
-                                    if(peopleToRaffle.Count < _generatorView.GetCabinCapacity(i) && isPeopleBeingDispached)
+                                    if(peopleToRaffle.Count < _generatorView.GetCabinCapacity(i) && isPeopleBeingDispatched)
                                     {
                                         for (int k = 0; k < peoples.Count; k++)
                                         {
@@ -196,7 +196,7 @@ namespace Zaltanix.IdleMarket.Generators
                                 }
                                 else
                                 {
-                                    if (isPeopleBeingDispached)
+                                    if (isPeopleBeingDispatched)
                                     {
                                         for (int k = 0; k < peoples.Count; k++)
                                         {
@@ -247,7 +247,7 @@ namespace Zaltanix.IdleMarket.Generators
 
                 float timeToWaitSitEachPerson = 0;
 
-                bool isPeopleBeingDispached = PeopleComingToQueue();
+                bool isPeopleBeingDispatched = PeopleComingToQueue();
                 
                 for (int i = 0; i < _employees.Count; i++)
                 {
@@ -275,7 +275,7 @@ namespace Zaltanix.IdleMarket.Generators
                                 }
                                 if(peopleToRaffle.Count > 0)
                                 {
-                                    if(peopleToRaffle.Count < _generatorView.GetCabinCapacity(i) && isPeopleBeingDispached)
+                                    if(peopleToRaffle.Count < _generatorView.GetCabinCapacity(i) && isPeopleBeingDispatched)
                                     {
                                         for (int j = 0; j < peopleToRaffle.Count; j++)
                                         {
@@ -374,7 +374,7 @@ namespace Zaltanix.IdleMarket.Generators
                 yield return new WaitForSeconds(MarketConfigurationStaticModel.searchEvery * UnityEngine.Random.Range(0.8f,1.2f));
                 
                 // Add only if queue is not full (but count the ones coming too)
-                if (_model.peopleQueue.Count + _model.peopleOnTicket.Count < _model.ShopQueueMaxLenght)
+                if (_model.peopleQueue.Count + _model.peopleOnTicket.Count < _model.ShopQueueMaxLength)
                 {
                     PeopleController peopleController = _marketSystem.GetCustomer(_model.bitId);
                     if (peopleController != null)
@@ -408,7 +408,7 @@ namespace Zaltanix.IdleMarket.Generators
         IEnumerator WaitAndGoToShop(PeopleController newClient ,double amount)
         {
              yield return new WaitForSeconds(0.5f);
-            newClient.ShowPayPartickes(amount);
+            newClient.ShowPayParticles(amount);
 
             _marketSystem.VisualFeedback.ShowMoneyFeedback(amount, newClient.VisualObject.transform.position, 3f);
 

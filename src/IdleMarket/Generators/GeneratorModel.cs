@@ -29,7 +29,7 @@ namespace Zaltanix.IdleMarket.Generators
         public bool isCheckout => _staticModel.isCheckout;
         public float wcChance => _staticModel.wcChance;
         public int MaxQueue => _staticModel.maxQueue;
-        public int ShopQueueMaxLenght => _staticModel.shopQueueMaxLength;
+        public int ShopQueueMaxLength => _staticModel.shopQueueMaxLength;
         public int TotalEmployees => _staticModel.employees + employeesGifted;
         public bool IsBoosted => boostRemainingTime > 0;
 

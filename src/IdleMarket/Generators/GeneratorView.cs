@@ -24,12 +24,12 @@ namespace Zaltanix.IdleMarket.Generators
             return _cabins[employeeIndex].childCount;
         }
 
-        public Transform GetCostumerSeat(int employeeIndex, int seatIndex)
+        public Transform GetCustomerSeat(int employeeIndex, int seatIndex)
         {
             return _cabins[employeeIndex].GetChild(seatIndex);
         }
 
-        public Vector3 GetCostumerPosition(int employeeIndex)
+        public Vector3 GetCustomerPosition(int employeeIndex)
         {
             return _customerPositions[employeeIndex].position;
         }

@@ -116,7 +116,7 @@ namespace Zaltanix.IdleMarket.Market
             return null;
         }
 
-        public int GetAvaiableZones()
+        public int GetAvailableZones()
         {
             return Model.generators.FindAll(generator => generator.level > 0 && !generator.isCheckout).Count;
         }

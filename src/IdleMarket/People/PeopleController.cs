@@ -282,7 +282,7 @@ namespace Zaltanix.IdleMarket.People
             EnterStatus(PeopleModel.eStatus.WAY_TO_WC);
         }
 
-        public void SitOncabin(EmployeeController employeeController, Transform seat, Vector3 leaveCabinPosition, float waitTime)
+        public void SitOnCabin(EmployeeController employeeController, Transform seat, Vector3 leaveCabinPosition, float waitTime)
         {
             _model.targetEmployee = employeeController; 
             _model.targetPosition = seat.position;
@@ -351,7 +351,7 @@ namespace Zaltanix.IdleMarket.People
             
         }
 
-        public void ShowPayPartickes(double amount)
+        public void ShowPayParticles(double amount)
         {
             _view.ShowPayInCheckoutFeedback(amount);
         }

@@ -9,7 +9,7 @@ namespace Zaltanix.IdleMarket.People
 {
     public class PeopleSystem
     {
-        public readonly int MAX_SIMULATENOUS_PEOPLE = 1500;
+        public readonly int MAX_SIMULTANEOUS_PEOPLE = 1500;
         
         [Inject(Id = "gameplay")]
         private GameObjectPool _gameplayPool;
@@ -65,9 +65,9 @@ namespace Zaltanix.IdleMarket.People
 
         public PeopleController CreateNormalClient()
         {
-            if (_activePeople.Count + _peopleToDelete.Count >= MAX_SIMULATENOUS_PEOPLE)
+            if (_activePeople.Count + _peopleToDelete.Count >= MAX_SIMULTANEOUS_PEOPLE)
             {
-                Debug.LogWarning($"Ignoring create people. Limit reached. Active: {_activePeople.Count} To delete: {_peopleToDelete.Count} Limit: {MAX_SIMULATENOUS_PEOPLE}");
+                Debug.LogWarning($"Ignoring create people. Limit reached. Active: {_activePeople.Count} To delete: {_peopleToDelete.Count} Limit: {MAX_SIMULTANEOUS_PEOPLE}");
                 return null;
             }
 
@@ -96,7 +96,7 @@ namespace Zaltanix.IdleMarket.People
 
             if (visitedZones < 0) return;
 
-            if (visitedZones >= _marketSystem.GetAvaiableZones())
+            if (visitedZones >= _marketSystem.GetAvailableZones())
             {
                 GoToExit(id);
                 return;
