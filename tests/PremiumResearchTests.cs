@@ -36,10 +36,10 @@ namespace IdleMarket.Tests
             }
             var controller = c.Resolve<PremiumResearchController>();
             controller.RefreshAll();
-            Assert.Equal(new float[] { 1, 3, 5, -5, -4, 8, -15, 12, 18, 19, 20, -14 }, new[] { r.probailityTwoPeopleInside, r.peopleSpeedMultiplier, r.cashierSpeedMutliplier,
+            Assert.Equal(new float[] { 1, 3, 5, -5, -4, 8, -15, 12, 18, 19, 20, -14 }, new[] { r.probabilityTwoPeopleInside, r.peopleSpeedMultiplier, r.cashierSpeedMultiplier,
                 r.cashierCostMultiplier, r.salaryReduction, r.evolutionMultiplier, r.evolutionCostMultiplier, r.rewardVipMultiplier, r.profitsMultiplier,
                 r.moneyVanMultiplier, r.offlineMultiplier, r.employeeCostMultiplier });
-            Assert.Equal((8, 9, true, true), (r.maxVideoPowerUp, r.videoPowerUp, r.qualitySeal, r.generalManagerAvaiable));
+            Assert.Equal((8, 9, true, true), (r.maxVideoPowerUp, r.videoPowerUp, r.qualitySeal, r.generalManagerAvailable));
             Assert.Equal(new double[] { -9, 4, 15, 1, 1, 1 }, new[] { r.GetCostMultiplier("FOOD_STAND"), r.GetSpeedMultiplier("FOOD_STAND"),
                 r.GetEarningsMultiplier("FOOD_STAND"), r.GetCostMultiplier("CAROUSEL"), r.GetSpeedMultiplier("SHOOTING_GALLERY"), r.GetEarningsMultiplier("SHOOTING_GALLERY") });
 

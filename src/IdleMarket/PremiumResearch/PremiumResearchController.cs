@@ -20,11 +20,11 @@ namespace Zaltanix.IdleMarket.PremiumResearch
 		[Inject]
 		private DiContainer                     _container;
 
-		private Dictionary<PremiumResearchStaticModel.eResearchType, ApplicatorBase> _researhApplicator;
+		private Dictionary<PremiumResearchStaticModel.eResearchType, ApplicatorBase> _researchApplicators;
 
 		public void Initialize()
 		{
-			_researhApplicator = new Dictionary<PremiumResearchStaticModel.eResearchType, ApplicatorBase>
+			_researchApplicators = new Dictionary<PremiumResearchStaticModel.eResearchType, ApplicatorBase>
 			{
 				{PremiumResearchStaticModel.eResearchType.FAMILY_MULT, new ApplicatorFamilyMult()},
 				{PremiumResearchStaticModel.eResearchType.CLIENTS_SPEED, new ApplicatorClientsSpeed()},
@@ -47,7 +47,7 @@ namespace Zaltanix.IdleMarket.PremiumResearch
 				{PremiumResearchStaticModel.eResearchType.OFFLINE_DURATION, new ApplicatorOfflineDuration()},
 			};
 			
-			foreach (var applicator in _researhApplicator.Values)
+			foreach (var applicator in _researchApplicators.Values)
 			{
 				_container.Inject(applicator);
 			}
@@ -68,7 +68,7 @@ namespace Zaltanix.IdleMarket.PremiumResearch
 				var dynamicResearch = _gameDynamicModel.premiumResearches[dynamicId];
 				var staticResearch = _gameStaticModel.GetResearch(dynamicResearch.templateId);
 				ApplicatorBase applicator;
-				if (_researhApplicator.TryGetValue(staticResearch.type, out applicator))
+				if (_researchApplicators.TryGetValue(staticResearch.type, out applicator))
 				{
 					applicator.Apply(dynamicResearch, staticResearch);
 				}

@@ -5,10 +5,10 @@ namespace Zaltanix.IdleMarket.PremiumResearch
 {
 	public class PremiumResearchRuntimeModel
 	{
-		public float probailityTwoPeopleInside = 0;
+		public float probabilityTwoPeopleInside = 0;
         
 		public float peopleSpeedMultiplier = 1;
-		public float cashierSpeedMutliplier = 1;
+		public float cashierSpeedMultiplier = 1;
 		public float cashierCostMultiplier = 1;
 		public float salaryReduction = 1;
 		public float evolutionMultiplier = 1;
@@ -22,7 +22,7 @@ namespace Zaltanix.IdleMarket.PremiumResearch
 		public float employeeCostMultiplier = 1;
 		public float rewardVipMultiplier = 1;
         
-		public bool generalManagerAvaiable = false;
+		public bool generalManagerAvailable = false;
 		
 		public bool qualitySeal = false;
 		

@@ -4,7 +4,7 @@ namespace Zaltanix.IdleMarket.PremiumResearch.Applicators
 	{
 		public override void Apply(PremiumResearchDynamicModel dynamicModel, PremiumResearchStaticModel staticModel)
 		{
-			RuntimeModel.cashierSpeedMutliplier = 1 + GetBonus(dynamicModel, staticModel);
+			RuntimeModel.cashierSpeedMultiplier = 1 + GetBonus(dynamicModel, staticModel);
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace Zaltanix.IdleMarket.PremiumResearch.Applicators
 	{
 		public override void Apply(PremiumResearchDynamicModel dynamicModel, PremiumResearchStaticModel staticModel)
 		{
-			RuntimeModel.probailityTwoPeopleInside = GetBonus(dynamicModel, staticModel);
+			RuntimeModel.probabilityTwoPeopleInside = GetBonus(dynamicModel, staticModel);
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace Zaltanix.IdleMarket.PremiumResearch.Applicators
 	{
 		public override void Apply(PremiumResearchDynamicModel dynamicModel, PremiumResearchStaticModel staticModel)
 		{
-			RuntimeModel.generalManagerAvaiable = dynamicModel.level > 0;
+			RuntimeModel.generalManagerAvailable = dynamicModel.level > 0;
 		}
 	}
 }
