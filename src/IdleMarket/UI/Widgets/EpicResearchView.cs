@@ -42,15 +42,15 @@ namespace Zaltanix.IdleMarket.UI.Widgets
             _titleLabel.text = Language.Get(upperCaseModelID, "RESEARCHES");
             _typeLabel.text = Language.Get($"{upperCaseModelID}_TYPE", "RESEARCHES");
 
-            var bonusDalCSV = Language.Get($"{staticModel.type}_DESC", "RESEARCHES");
-            var shopDalCSV = "";
+            var bonusDescription = Language.Get($"{staticModel.type}_DESC", "RESEARCHES");
+            var shopName = "";
 
             if (staticModel.shop != "none")
             {
-                shopDalCSV = Language.Get(staticModel.shop, "SHOPS").ToLower();
+                shopName = Language.Get(staticModel.shop, "SHOPS").ToLower();
             }
 
-            _descLabel.text = string.Format(bonusDalCSV, staticModel.bonus_per_level * 100f, shopDalCSV);
+            _descLabel.text = string.Format(bonusDescription, staticModel.bonus_per_level * 100f, shopName);
 
             _icon.sprite = _assetProvider.ProvideResourceByName<Sprite>(staticModel.icon);
         }

@@ -126,16 +126,16 @@ namespace Zaltanix.IdleMarket.UI.Widgets
                 _levelCircle.color = _colorLibrary.GetAssociatedColor("UnlockedLevelCircleCollection");
             }
 
-            var idDalCSV = _staticModel.id.ToUpper();
+            var upperCaseModelID = _staticModel.id.ToUpper();
             
-            _titleLabel.text = Language.Get(idDalCSV, "RESEARCHES");
+            _titleLabel.text = Language.Get(upperCaseModelID, "RESEARCHES");
 
-            var bonusDalCSV = Language.Get($"{_staticModel.type}_DESC", "RESEARCHES");
-            var shopDalCSV = "";
+            var bonusDescription = Language.Get($"{_staticModel.type}_DESC", "RESEARCHES");
+            var shopName = "";
 
             if (_staticModel.shop != "none")
             {
-                shopDalCSV = Language.Get(_staticModel.shop, "SHOPS").ToLower();
+                shopName = Language.Get(_staticModel.shop, "SHOPS").ToLower();
             }
 
             _bonusIcon.sprite = _assetProvider.ProvideResourceByName<Sprite>(_staticModel.bonus_icon);

@@ -7,32 +7,32 @@ namespace Zaltanix.IdleMarket.UI.Widgets
     {
         public override Sequence Expand(float size, float duration = 0.2f)
         {
-            var sequnce = DOTween.Sequence();
+            var sequence = DOTween.Sequence();
             var targetSize = new Vector2(size, _originalHeight);
 
-            sequnce.Append(_bodyRect.DOSizeDelta(targetSize, duration).SetEase(Ease.OutBack));
+            sequence.Append(_bodyRect.DOSizeDelta(targetSize, duration).SetEase(Ease.OutBack));
 
             if (HasEnd)
             {
-                sequnce.Join(_endRect.DOAnchorPos(new Vector2(0, -_endHeight), duration));
+                sequence.Join(_endRect.DOAnchorPos(new Vector2(0, -_endHeight), duration));
             }
 
-            return sequnce;
+            return sequence;
         }
 
         public override Sequence Shrink(float size, float duration = 0.2f)
         {
-            var sequnce = DOTween.Sequence();
+            var sequence = DOTween.Sequence();
             var targetSize = new Vector2(size, _originalHeight);
 
-            sequnce.Append(_bodyRect.DOSizeDelta(targetSize, duration));
+            sequence.Append(_bodyRect.DOSizeDelta(targetSize, duration));
 
             if (HasEnd)
             {
-                sequnce.Join(_endRect.DOAnchorPos(new Vector2(0, 0), duration));
+                sequence.Join(_endRect.DOAnchorPos(new Vector2(0, 0), duration));
             }
 
-            return sequnce;
+            return sequence;
         }
     }
 }

@@ -75,11 +75,11 @@ namespace Zaltanix.IdleMarket.UI.Widgets
             sequence.Append(rectTransform.DOAnchorPosY(POSITION_Y + OFFSET_Y, ANIMATION_DURATION));
             sequence.Append(canvasGroup.DOFade(0f, ANIMATION_DURATION));
             sequence.SetEase(Ease.OutBack);
-            sequence.OnComplete(HideInmediatly);
+            sequence.OnComplete(HideImmediately);
             sequence.Play();
         }
 
-        public void HideInmediatly()
+        public void HideImmediately()
         {
             gameObject.SetActive(false);
         }
