@@ -71,7 +71,7 @@ namespace Zaltanix.IdleMarket.Generators
             _model.timeToEndProduction -= deltaTime;
             if (_model.timeToEndProduction > 0)
             {
-                UpdateProduction((float)_model.timeToEndProduction / _generatorModel.AmusementAnimationDuration);
+                UpdateProduction(_model.timeToEndProduction / _generatorModel.AmusementAnimationDuration);
             }
             else
             {

@@ -66,8 +66,7 @@ namespace Zaltanix.IdleMarket.Generators
 
         public float GetRideDuration(bool withQueueDelay = false)
         {
-            float time = 0;
-            time = _generatorView.GetAmusementAnimationDuration();
+            float time = _generatorView.GetAmusementAnimationDuration();
 
             if (withQueueDelay) time += RIDE_QUEUE_DELAY;
 
@@ -134,7 +133,7 @@ namespace Zaltanix.IdleMarket.Generators
                 bool rideFinishedNow = _model.RemainingTimeToLeaveCabin + RIDE_FINISH_DELAY < 0;
                 float timeToWaitSitEachPerson = 0;
 
-                List<Coroutine> peoples = new List<Coroutine>();
+                List<Coroutine> sitCoroutines = new List<Coroutine>();
                 
                 bool isPeopleBeingDispatched = PeopleComingToQueue();
                 float boosterSpeedUp = 1f;
@@ -178,9 +177,9 @@ namespace Zaltanix.IdleMarket.Generators
                                 {
                                     if(peopleToRaffle.Count < _generatorView.GetCabinCapacity(i) && isPeopleBeingDispatched)
                                     {
-                                        for (int k = 0; k < peoples.Count; k++)
+                                        for (int k = 0; k < sitCoroutines.Count; k++)
                                         {
-                                            StopCoroutine(peoples[k]);
+                                            StopCoroutine(sitCoroutines[k]);
                                             refreshPeople = false;
                                         }
                                         for (int j = 0; j < _model.peopleQueue.Count; j++)
@@ -189,7 +188,7 @@ namespace Zaltanix.IdleMarket.Generators
                                         }
                                         break;
                                     }
-                                    peoples.Add(StartCoroutine(WaitAndSit(employee, peopleToRaffle, timeToWaitSitEachPerson)));
+                                    sitCoroutines.Add(StartCoroutine(WaitAndSit(employee, peopleToRaffle, timeToWaitSitEachPerson)));
                                     goingShop = true;
                                     refreshPeople = true;
                                     timeToWaitSitEachPerson += UnityEngine.Random.Range(0.1f, 0.21f) / boosterSpeedUp;
@@ -198,9 +197,9 @@ namespace Zaltanix.IdleMarket.Generators
                                 {
                                     if (isPeopleBeingDispatched)
                                     {
-                                        for (int k = 0; k < peoples.Count; k++)
+                                        for (int k = 0; k < sitCoroutines.Count; k++)
                                         {
-                                            StopCoroutine(peoples[k]);
+                                            StopCoroutine(sitCoroutines[k]);
                                             refreshPeople = false;
                                         }
                                     }
@@ -225,8 +224,8 @@ namespace Zaltanix.IdleMarket.Generators
                 {
                     timeToWaitSitEachPerson += 0.95f;
                     StartCoroutine(WaitAndStartAnimation( timeToWaitSitEachPerson));
-                    lastCustomersLoadTime = Time.time + timeToWaitSitEachPerson + 0.5f;
-                    _model.RemainingTimeToLeaveCabin = timeToWaitSitEachPerson + 0.5f + _generatorView.GetAmusementAnimationDuration();  
+                    lastCustomersLoadTime = Time.time + timeToWaitSitEachPerson + RIDE_QUEUE_DELAY;
+                    _model.RemainingTimeToLeaveCabin = timeToWaitSitEachPerson + RIDE_QUEUE_DELAY + _generatorView.GetAmusementAnimationDuration();  
                 }
             }
         }
@@ -479,10 +478,10 @@ namespace Zaltanix.IdleMarket.Generators
             {
                 for (int i = _employees.Count; i < _model.TotalEmployees; i++)
                 {
-                    EmployeeController zen = new EmployeeController(_model.shopEmployees[i], _generatorView, _model);
-                    _employees.Add(zen);
-                    _container.Inject(zen);
-                    zen.SearchCustomers();
+                    EmployeeController employee = new EmployeeController(_model.shopEmployees[i], _generatorView, _model);
+                    _employees.Add(employee);
+                    _container.Inject(employee);
+                    employee.SearchCustomers();
                 }
 
                 StopCoroutine("GetCustomersToQueue");

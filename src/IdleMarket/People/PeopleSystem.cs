@@ -131,8 +131,7 @@ namespace Zaltanix.IdleMarket.People
 
             if (person == null) return -1;
 
-            int zonesVisited = person.GetZonesVisited();
-            return zonesVisited;
+            return person.GetZonesVisited();
         }
 
         public void ExitMarket(int peopleId)

@@ -121,7 +121,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
                 var tokensNeeded = _staticModel.TokensNeeded[level];
 
                 _slider.value = tokens / (float)tokensNeeded;
-                _progressLabel.text = $"{tokens}/{(int) tokensNeeded}";
+                _progressLabel.text = $"{tokens}/{tokensNeeded}";
                 _levelValueLabel.text = _dynamicModel.level.ToString();
                 _levelCircle.color = _colorLibrary.GetAssociatedColor("UnlockedLevelCircleCollection");
             }
