@@ -210,7 +210,7 @@ namespace Zaltanix.IdleMarket.Market
             return Model;
         }
 
-        public bool HasShopBeenBuilded(string generatorId)
+        public bool HasShopBeenBuilt(string generatorId)
         {
             return Model.generators.Exists(generator => generator.id == generatorId && generator.level > 0);
         }

@@ -41,7 +41,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
         {
             if (_hasShopAssociated)
             {
-                gameObject.SetActive(_marketSystem.HasShopBeenBuilded(_groupId));
+                gameObject.SetActive(_marketSystem.HasShopBeenBuilt(_groupId));
             }
         }
     }

@@ -51,7 +51,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
 
             if (_staticModel.shop != "none")
             {
-                gameObject.SetActive(_marketSystem.HasShopBeenBuilded(_staticModel.shop));
+                gameObject.SetActive(_marketSystem.HasShopBeenBuilt(_staticModel.shop));
             }
         }
 
